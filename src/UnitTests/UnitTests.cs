@@ -1,0 +1,222 @@
+using System;
+
+using System.Xml.Serialization;
+using System.IO;
+using System.Diagnostics;
+
+namespace tsActivationDataObjects.UnitTests
+{
+	/// <summary>
+	/// Test files are resolved against the working directory, and the serialization tests overwrite
+	/// their output files on every run.
+	/// </summary>
+	[NUnit.Framework.TestFixture]
+	public class UnitTests
+	{
+		private Configuration _configuration;
+
+		private string _SerializedBaseline = "UnitTestSerialized.xml";
+		private string _validationTestTUO = "ValidationTestTUO.xml";
+		private string _validationTestBATS = "ValidationTestBATS.xml";
+		private string _ANDTest = "ValidationANDTest.xml";
+		private string _ORTest = "ValidationORTest.xml";
+
+		private string _IsInstalledTestFail = "IsInstallableTestFail.xml";
+		private string _IsInstalledTestFailTrace = "IsInstallableTestFailTrace.txt";
+		private string _IsInstalledTestSuccess = "IsInstallableTestSuccess.xml";
+		private string _IsInstalledTestSuccessTrace = "IsInstallableTestSuccessTrace.txt";
+		private string _MiscProductsBaseline = "tsMiscProductsDataObjectsUnitTestBase.xml";
+		private string _MiscProductsUnitTest = "tsMiscProductsDataObjectsUnitTest.xml";
+    
+		public UnitTests()
+		{
+		}
+
+		[NUnit.Framework.Test]
+		public void SerializationTest()
+		{
+			// A round trip through DeSerialize and Serialize must reproduce the input line for
+			// line, so attribute order and defaults in the classes decide whether this passes.
+			_configuration = Configuration.DeSerialize( _validationTestTUO );
+
+			_configuration.Serialize( _SerializedBaseline ); 
+
+			CompareFiles(_validationTestTUO, _SerializedBaseline);
+		}
+
+		[NUnit.Framework.Test]
+		public void ValidationTest()
+		{
+			_configuration = Configuration.DeSerialize( _validationTestTUO );
+
+			string strErrMsg;
+			// Both flags false means neither forced activation nor the upgrade restore path; only
+			// apps with a typed code or number of uses are checked.
+			bool bValidationTrueForPassingTestDataA = _configuration.ValidateActivationInfo( out strErrMsg, false, false );
+			if ( bValidationTrueForPassingTestDataA == false )
+			{
+				throw new Exception( strErrMsg );
+			}
+
+
+			_configuration = Configuration.DeSerialize( _validationTestBATS );
+			bool bValidationTrueForPassingTestDataB = _configuration.ValidateActivationInfo( out strErrMsg, false, false );
+			if ( bValidationTrueForPassingTestDataB == false )
+			{
+				throw new Exception( strErrMsg );
+			}
+		}
+
+
+		[NUnit.Framework.Test]
+		public void ValidationANDFailureTest()
+		{
+			string strExpectedErrMsg;
+			// The expected text is built from the same public constants plus the requirement names
+			// in file order, so rewording a constant does not break the test, but reordering
+			// requirements in the data file does.
+			strExpectedErrMsg = Configuration.INCORRECT_REQUIREMENT_AND +
+									"General Ledger\nProperty Management\n" +
+									Configuration.ENTER_ACT_CODE_FOR_REQUIRED_APP;
+			// The {0} placeholder sits in the requirement prefix; formatting after concatenation
+			// works only while the listed names contain no braces.
+			strExpectedErrMsg = string.Format( strExpectedErrMsg, "Advanced Retail" );
+
+			_configuration = Configuration.DeSerialize( _ANDTest );
+
+			string strErrMsg;
+			bool bValidationFalseForFailingTestData = _configuration.ValidateActivationInfo( out strErrMsg, false, false );
+			if ( bValidationFalseForFailingTestData == true )
+			{
+				throw new Exception( "Expected failure: ValidationANDFailureTest returned true" );
+			}
+			else
+			{
+				if ( strErrMsg != strExpectedErrMsg )
+				{
+					throw new Exception( string.Format( 
+													"Expected error message:\n{0}\nWe got:\n{1}", 
+													strExpectedErrMsg, strErrMsg ) );
+				}
+			}
+		}
+
+		[NUnit.Framework.Test]
+		public void ValidationORFailureTest()
+		{
+			string strExpectedErrMsg;
+			strExpectedErrMsg = Configuration.INCORRECT_REQUIREMENT_OR +
+									"General Ledger\nProperty Management\n" +
+									Configuration.ENTER_ACT_CODE_FOR_REQUIRED_APP;
+			strExpectedErrMsg = string.Format( strExpectedErrMsg, "Advanced Retail" );
+
+			_configuration = Configuration.DeSerialize( _ORTest );
+			string strErrMsg;
+			bool bValidationFalseForFailingTestData = _configuration.ValidateActivationInfo( out strErrMsg, false, false );
+			if ( bValidationFalseForFailingTestData == true )
+			{
+				throw new Exception( "Expected failure: ValidationORFailureTest returned true" );
+			}
+			else
+			{
+				if ( strErrMsg != strExpectedErrMsg )
+				{
+					throw new Exception( string.Format( 
+													"Expected error message:\n{0}\nWe got:\n{1}", 
+													strExpectedErrMsg, strErrMsg ) );
+				}
+			}
+		}
+
+		[NUnit.Framework.Test]
+		public void IsValidAppToInstallTestFail()
+		{
+			// Each call adds a listener to the process-wide Trace listeners, so later tests also
+			// write into this file.
+			AddTraceListener( _IsInstalledTestFailTrace );
+
+			_configuration = Configuration.DeSerialize( _IsInstalledTestFail );
+			bool result;
+			foreach ( AccountingApp accApp in _configuration.AccountingApps )
+			{
+				// Every app in this data set is expected to be refused; a single true fails the
+				// whole test.
+				result = _configuration.IsValidAppToInstall( accApp );
+				Trace.WriteLine( string.Format( "IsValidAppToInstallTestFail returned {0} for application {1}.", result, accApp.FullAppName ) );
+
+				if ( result == true )
+				{
+					throw new Exception( string.Format(
+						"IsValidAppToInstallTestFail: unexpected IsValidAppToInstall return value for application '{0}'.",
+						accApp.FullAppName ) );
+				}
+			}
+
+			Trace.Flush();
+		}
+
+		[NUnit.Framework.Test]
+		public void IsValidAppToInstallTestSuccess()
+		{
+			AddTraceListener( _IsInstalledTestSuccessTrace );
+
+			_configuration = Configuration.DeSerialize( _IsInstalledTestSuccess );
+			bool result;
+			foreach ( AccountingApp accApp in _configuration.AccountingApps )
+			{
+				result = _configuration.IsValidAppToInstall( accApp );
+				Trace.WriteLine( string.Format( "IsValidAppToInstallTestSuccess returned {0} for application {1}.", result, accApp.ScreenName ) );
+
+				if ( result == false )
+				{
+					throw new Exception( string.Format(
+						"IsValidAppToInstallTestSuccess: unexpected IsValidAppToInstall return value for application '{0}'.",
+						accApp.ScreenName ) );
+				}
+			}
+
+			Trace.Flush();
+			// Closing Trace closes every registered listener, including ones added by earlier
+			// tests.
+			Trace.Close();
+		}
+
+		private void AddTraceListener( string filename )
+		{
+			Stream os = File.Create( filename );
+			TextWriterTraceListener DateHandler = new TextWriterTraceListener( os );
+			Trace.Listeners.Add( DateHandler );
+		}
+
+		private void CompareFiles( string file1, string file2 ) 
+		{
+			string line1, line2;  
+			StreamReader sr1 = new StreamReader( file1 ); 
+			StreamReader sr2 = new StreamReader( file2 ); 
+
+			// Reading stops as soon as either file ends, so a file that is a prefix of the other
+			// still passes.
+			while ( ( line1 = sr1.ReadLine() ) != null  && ( line2 = sr2.ReadLine() ) != null)     
+			{      
+				if (line1 != line2)      
+				{        
+					throw new Exception(string.Format("{0} and {1} are NOT the same!",file1,file2));
+				}      
+			}    
+			sr1.Close(); 
+			sr2.Close(); 
+
+		}
+
+		[NUnit.Framework.Test]
+		public void MiscProductDataObjectsSerializationTest()
+		{
+			MiscProductInfo MiscProducts = MiscProductInfo.DeSerialize( _MiscProductsBaseline );
+
+			MiscProducts.Serialize( _MiscProductsUnitTest  ); 
+
+			CompareFiles(_MiscProductsBaseline,_MiscProductsUnitTest);
+		}
+
+	}
+}
