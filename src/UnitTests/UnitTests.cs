@@ -72,15 +72,11 @@ namespace tsActivationDataObjects.UnitTests
 		public void ValidationANDFailureTest()
 		{
 			string strExpectedErrMsg;
-			// The expected text is built from the same public constants plus the requirement names
-			// in file order, so rewording a constant does not break the test, but reordering
-			// requirements in the data file does.
-			strExpectedErrMsg = Configuration.INCORRECT_REQUIREMENT_AND +
-									"General Ledger\nProperty Management\n" +
-									Configuration.ENTER_ACT_CODE_FOR_REQUIRED_APP;
-			// The {0} placeholder sits in the requirement prefix; formatting after concatenation
-			// works only while the listed names contain no braces.
-			strExpectedErrMsg = string.Format( strExpectedErrMsg, "Advanced Retail" );
+			// The requirement messages are built only after every typed code was accepted, and the
+			// tsACV.dll stand-in refuses every code: Advanced Retail's typed code is refused first.
+			strExpectedErrMsg = Configuration.INCORRECT_ACT_CODE +
+									"Advanced Retail\n" +
+									Configuration.ENTER_ACT_CODE_AGAIN;
 
 			_configuration = Configuration.DeSerialize( _ANDTest );
 
@@ -99,16 +95,22 @@ namespace tsActivationDataObjects.UnitTests
 													strExpectedErrMsg, strErrMsg ) );
 				}
 			}
+
+			AccountingApp accApp = (AccountingApp) _configuration.AccountingApps[2];
+			if ( accApp.IsValidActivationInfo == true || accApp.ToolTipText != Configuration.TOOLTIP_INVALID_ACT_CODE )
+			{
+				throw new Exception( "Expected Advanced Retail to be marked with an invalid activation code" );
+			}
 		}
 
 		[NUnit.Framework.Test]
 		public void ValidationORFailureTest()
 		{
 			string strExpectedErrMsg;
-			strExpectedErrMsg = Configuration.INCORRECT_REQUIREMENT_OR +
-									"General Ledger\nProperty Management\n" +
-									Configuration.ENTER_ACT_CODE_FOR_REQUIRED_APP;
-			strExpectedErrMsg = string.Format( strExpectedErrMsg, "Advanced Retail" );
+			// Advanced Retail has only a number of uses, which the stand-in refuses too.
+			strExpectedErrMsg = Configuration.INCORRECT_ACT_CODE +
+									"Advanced Retail\n" +
+									Configuration.ENTER_ACT_CODE_AGAIN;
 
 			_configuration = Configuration.DeSerialize( _ORTest );
 			string strErrMsg;
@@ -125,6 +127,61 @@ namespace tsActivationDataObjects.UnitTests
 													"Expected error message:\n{0}\nWe got:\n{1}", 
 													strExpectedErrMsg, strErrMsg ) );
 				}
+			}
+
+			AccountingApp accApp = (AccountingApp) _configuration.AccountingApps[2];
+			if ( accApp.HasNumUsesButNoActCode == false || accApp.IsValidActivationInfo == false )
+			{
+				throw new Exception( "Expected Advanced Retail to be marked as having a number of uses but no activation code" );
+			}
+		}
+
+		[NUnit.Framework.Test]
+		public void AccountingAppValidationTest()
+		{
+			// An OD app with an empty code is accepted without calling the native check.
+			AccountingApp odApp = new AccountingApp();
+			odApp.ScreenName = "OD";
+			odApp.AbbrAppName = "OD";
+			odApp.Visible = 1;
+			if ( odApp.ValidateActivationInfo( "Test Company", false ) == false )
+			{
+				throw new Exception( "Expected an OD app with an empty activation code to be accepted" );
+			}
+
+			// A typed code is refused by the native check and kept as it was typed.
+			_configuration = Configuration.DeSerialize( _ANDTest );
+			AccountingApp accApp = (AccountingApp) _configuration.AccountingApps[2];
+			bool bValid = accApp.ValidateActivationInfo( _configuration.RegistrationName, false );
+			if ( bValid == true || accApp.ActivationCode != "AR-1193-0042" ||
+				accApp.IsValidActivationInfo == true || accApp.ToolTipText != Configuration.TOOLTIP_INVALID_ACT_CODE )
+			{
+				throw new Exception( "Expected Advanced Retail's typed activation code to be refused and kept" );
+			}
+		}
+
+		[NUnit.Framework.Test]
+		public void UpgradeCannotBeRemovedTest()
+		{
+			string strExpectedErrMsg = Configuration.CANNOT_EMPTY_ACTCODE_NUMUSES +
+									"Property Management\n" +
+									Configuration.SETTING_ACTCODE_NUMUSES_TO_ORIG_VAL;
+
+			// Property Management cannot be removed; the user empties its code on an upgrade.
+			_configuration = Configuration.DeSerialize( _validationTestTUO );
+			AccountingApp accApp = (AccountingApp) _configuration.AccountingApps[1];
+			accApp.ActivationCode = "";
+			accApp.NumUses = "";
+
+			string strErrMsg;
+			bool bValidation = _configuration.ValidateActivationInfo( out strErrMsg, false, true );
+			if ( bValidation == true || strErrMsg != strExpectedErrMsg )
+			{
+				throw new Exception( string.Format( "Expected error message:\n{0}\nWe got:\n{1}", strExpectedErrMsg, strErrMsg ) );
+			}
+			if ( accApp.ActivationCode != "PM-4821-7730" || accApp.NumUses != "3" )
+			{
+				throw new Exception( "Expected the original activation code and number of uses to be restored" );
 			}
 		}
 
@@ -194,15 +251,18 @@ namespace tsActivationDataObjects.UnitTests
 			StreamReader sr1 = new StreamReader( file1 ); 
 			StreamReader sr2 = new StreamReader( file2 ); 
 
-			// Reading stops as soon as either file ends, so a file that is a prefix of the other
-			// still passes.
-			while ( ( line1 = sr1.ReadLine() ) != null  && ( line2 = sr2.ReadLine() ) != null)     
-			{      
+			// Both files are read line by line until both end; a file that ends before the other
+			// fails too.
+			do
+			{
+				line1 = sr1.ReadLine();
+				line2 = sr2.ReadLine();
 				if (line1 != line2)      
 				{        
 					throw new Exception(string.Format("{0} and {1} are NOT the same!",file1,file2));
 				}      
-			}    
+			}
+			while ( line1 != null );
 			sr1.Close(); 
 			sr2.Close(); 
 
