@@ -81,10 +81,11 @@ namespace tsActivationDataObjects
 			if (Configuration.IsExemptFromValidation(this, bActivateAllEnabledEntries, false) == true)
 				return true;
 
-			// An OD app with an empty code is accepted without calling the native check.
+			// An OD app with an empty code is pre-activated, and is accepted without calling the native check.
 			if ( AbbrAppName == "OD" && ActivationCode == "" )
 			{
 				//The Validation is Ok
+				PreActivated = 1;
 				return true;
 			}
 

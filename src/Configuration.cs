@@ -67,7 +67,7 @@ namespace tsActivationDataObjects
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(Configuration));
 
-			XmlTextReader reader = new XmlTextReader(xmlFileName);
+			using XmlTextReader reader = new XmlTextReader(xmlFileName);
 			Configuration configuration = (Configuration)serializer.Deserialize(reader);
 			reader.Close();
 

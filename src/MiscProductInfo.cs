@@ -49,8 +49,8 @@ namespace tsActivationDataObjects
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(MiscProductInfo));
 
-			XmlTextReader reader = new XmlTextReader(xmlFileName);
-			// Deserialize throws on malformed XML, and the reader is then left open.
+			// Deserialize throws on malformed XML; the reader is closed then too.
+			using XmlTextReader reader = new XmlTextReader(xmlFileName);
 			MiscProductInfo miscProductInfo = (MiscProductInfo)serializer.Deserialize(reader);
 			reader.Close();
 

@@ -139,14 +139,15 @@ namespace tsActivationDataObjects.UnitTests
 		[NUnit.Framework.Test]
 		public void AccountingAppValidationTest()
 		{
-			// An OD app with an empty code is accepted without calling the native check.
+			// An OD app with an empty code is accepted without calling the native check, and is
+			// flagged as pre-activated.
 			AccountingApp odApp = new AccountingApp();
 			odApp.ScreenName = "OD";
 			odApp.AbbrAppName = "OD";
 			odApp.Visible = 1;
-			if ( odApp.ValidateActivationInfo( "Test Company", false ) == false )
+			if ( odApp.ValidateActivationInfo( "Test Company", false ) == false || odApp.PreActivated != 1 )
 			{
-				throw new Exception( "Expected an OD app with an empty activation code to be accepted" );
+				throw new Exception( "Expected an OD app with an empty activation code to be accepted and pre-activated" );
 			}
 
 			// A typed code is refused by the native check and kept as it was typed.
@@ -188,8 +189,8 @@ namespace tsActivationDataObjects.UnitTests
 		[NUnit.Framework.Test]
 		public void IsValidAppToInstallTestFail()
 		{
-			// Each call adds a listener to the process-wide Trace listeners, so later tests also
-			// write into this file.
+			// Each call adds a listener to the process-wide Trace listeners; RemoveTraceListener
+			// closes and removes it after the test.
 			AddTraceListener( _IsInstalledTestFailTrace );
 
 			_configuration = Configuration.DeSerialize( _IsInstalledTestFail );
@@ -233,23 +234,30 @@ namespace tsActivationDataObjects.UnitTests
 			}
 
 			Trace.Flush();
-			// Closing Trace closes every registered listener, including ones added by earlier
-			// tests.
+			// Closing Trace closes every registered listener.
 			Trace.Close();
 		}
 
 		private void AddTraceListener( string filename )
 		{
 			Stream os = File.Create( filename );
-			TextWriterTraceListener DateHandler = new TextWriterTraceListener( os );
+			TextWriterTraceListener DateHandler = new TextWriterTraceListener( os, "UnitTests" );
 			Trace.Listeners.Add( DateHandler );
+		}
+
+		[NUnit.Framework.TearDown]
+		public void RemoveTraceListener()
+		{
+			// Closes the listener that a test added, even when the test failed, and removes it.
+			Trace.Close();
+			Trace.Listeners.Remove( "UnitTests" );
 		}
 
 		private void CompareFiles( string file1, string file2 ) 
 		{
 			string line1, line2;  
-			StreamReader sr1 = new StreamReader( file1 ); 
-			StreamReader sr2 = new StreamReader( file2 ); 
+			using StreamReader sr1 = new StreamReader( file1 ); 
+			using StreamReader sr2 = new StreamReader( file2 ); 
 
 			// Both files are read line by line until both end; a file that ends before the other
 			// fails too.
