@@ -241,8 +241,8 @@ namespace tsActivationDataObjects.UnitTests
 		private void AddTraceListener( string filename )
 		{
 			Stream os = File.Create( filename );
-			TextWriterTraceListener DateHandler = new TextWriterTraceListener( os, "UnitTests" );
-			Trace.Listeners.Add( DateHandler );
+			TextWriterTraceListener traceListener = new TextWriterTraceListener( os, "UnitTests" );
+			Trace.Listeners.Add( traceListener );
 		}
 
 		[NUnit.Framework.TearDown]
