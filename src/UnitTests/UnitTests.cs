@@ -15,7 +15,7 @@ namespace tsActivationDataObjects.UnitTests
 	{
 		private Configuration _configuration;
 
-		private string _SerializedBaseline = "UnitTestSerialized.xml";
+		private string _SerializedOutput = "UnitTestSerialized.xml";
 		private string _validationTestTUO = "ValidationTestTUO.xml";
 		private string _validationTestBATS = "ValidationTestBATS.xml";
 		private string _ANDTest = "ValidationANDTest.xml";
@@ -39,9 +39,9 @@ namespace tsActivationDataObjects.UnitTests
 			// line, so attribute order and defaults in the classes decide whether this passes.
 			_configuration = Configuration.DeSerialize( _validationTestTUO );
 
-			_configuration.Serialize( _SerializedBaseline ); 
+			_configuration.Serialize( _SerializedOutput ); 
 
-			CompareFiles(_validationTestTUO, _SerializedBaseline);
+			CompareFiles(_validationTestTUO, _SerializedOutput);
 		}
 
 		[NUnit.Framework.Test]
