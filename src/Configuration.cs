@@ -250,8 +250,7 @@ namespace tsActivationDataObjects
 							}
 							else				// must be AND
 							{
-								bool bContainsElement = ValidatedAppList.Contains( featureRequirement.ScreenName );
-								if( bContainsElement == false )
+								if( ValidatedAppList.Contains( featureRequirement.ScreenName ) == false )
 								{
 									bAnyError = true; 
 									featureRequirement.IsMissing = true;
